@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Looked up by the other scripts; nothing of it is called beyond what MonoBehaviour gives.
+/// </summary>
+public class ChatHandler : MonoBehaviour
+{
+}
