@@ -63,7 +63,8 @@ public static class Program
                 typeof(Backend).GetMethod(words[1]).Invoke(null, arguments);
                 return;
         }
-        foreach (Component component in Find(words[0]).GetComponents<Component>())
+        GameObject found = Find(words[0]);
+        foreach (object component in new object[] { found }.Concat(found.GetComponents<Component>()))
         {
             Type type = component.GetType();
             MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == words[1] && m.GetParameters().Length == (words.Length > 2 ? 1 : 0));
