@@ -30,7 +30,7 @@ public static class Program
                 Exception cause = e.InnerException ?? e;
                 Console.WriteLine(cause.GetType().Name + ": " + cause.Message);
             }
-            Engine.Run(0.1f);
+            Engine.Run(0.25f);
         }
     }
 

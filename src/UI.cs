@@ -1070,10 +1070,10 @@ public class UI : MonoBehaviour
 				GSData scriptData = response.ScriptData;
 				string friends = scriptData.JSON.ToString ();
 				friends = friends.Substring (16);
-				friends = friends.Remove (friends.Length - 3);
+				friends = friends.Remove (System.Math.Max (friends.Length - 3, 0));
 				friends = friends.Replace ("\"", string.Empty);
 				friends = friends.Replace ("}", string.Empty);
-				friendArray = friends.Split (',');
+				friendArray = friends.Split (new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 			}
 			foreach (var item in friendArray) {
@@ -1151,7 +1151,15 @@ public class UI : MonoBehaviour
 
 	public void RemoveFriend ()
 	{
-		
+		new LogEventRequest ()
+			.SetEventKey ("removeFriend")
+			.SetEventAttribute ("player_id", targetID)
+			.Send ((response) => {
+			if (response.HasErrors) {
+				MessageWindow ("Unable to remove " + targetName + " from your friends");
+			}
+			GetFriendslist ();
+		});
 	}
 
 	public bool MultiplayerLeaderboardBool {
