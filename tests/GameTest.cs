@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using GameSparks.Api;
+using GameSparks.Api.Requests;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -61,6 +63,16 @@ public abstract class GameTest : IDisposable
         Type("PasswordInput", password);
         ui.RegisterAccount();
         Frames();
+    }
+
+    /// <summary>The signed-in player's score on a board, asked of the backend as the leaderboard window does.</summary>
+    protected static int? Score(string board)
+    {
+        int? score = null;
+        new LeaderboardDataRequest().SetEntryCount(10).SetLeaderboardShortCode(board)
+            .Send(response => score = response.Data.Select(entry => entry.BaseData.GetInt(board.Substring(3))).FirstOrDefault());
+        Frames();
+        return score;
     }
 
     protected static void LogIn(UI ui, string name, string password)

@@ -1,6 +1,5 @@
 using System.Linq;
 using GameSparks.Api;
-using GameSparks.Api.Requests;
 using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -69,11 +68,7 @@ public class StartMenuTests : GameTest
         Assert.Equal("Logged in as ann", Text("AccountName"));
         Assert.Equal(0, PlayerPrefs.GetInt("diamondsBuffer"));
         Assert.Equal(new[] { 0, 0, 1, 0 }, new[] { "OrcOwned", "NatureOwned", "UndeadOwned", "ProphetOwned" }.Select(PlayerPrefs.GetInt));
-        int? posted = null;
-        new LeaderboardDataRequest().SetEntryCount(10).SetLeaderboardShortCode("HS_SINGLE_NORMAL")
-            .Send(response => posted = response.Data.Single().BaseData.GetInt("SINGLE_NORMAL"));
-        Frames();
-        Assert.Equal(120, posted);
+        Assert.Equal(120, Score("HS_SINGLE_NORMAL"));
     }
 
     [Fact]
