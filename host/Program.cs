@@ -67,7 +67,7 @@ public static class Program
         foreach (object component in new object[] { found }.Concat(found.GetComponents<Component>()))
         {
             Type type = component.GetType();
-            MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == words[1] && m.GetParameters().Length == (words.Length > 2 ? 1 : 0));
+            MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == words[1] && m.GetParameters().Length <= 1);
             if (method != null)
             {
                 method.Invoke(component, method.GetParameters().Select(p => Value(p.ParameterType, rest)).ToArray());
