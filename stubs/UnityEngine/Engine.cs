@@ -139,7 +139,7 @@ namespace UnityEngine
             catch (Exception e)
             {
                 Exception cause = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-                Debug.Log(cause.GetType().Name + ": " + cause.Message);
+                Debug.Log(cause.GetType().Name + ": " + cause.Message + "\n  " + cause.StackTrace?.Split('\n')[0].Trim());
             }
         }
 
