@@ -226,6 +226,11 @@ public class UI : MonoBehaviour
 		network.multiplayer = false;
 	}
 
+	void OnDestroy ()
+	{
+		MatchNotFoundMessage.Listener -= NoMatchFound;
+	}
+
 	IEnumerator LoadLevel ()
 	{
 		async = SceneManager.LoadSceneAsync ("GameScene");

@@ -72,8 +72,9 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void NoOpponentFoundAfterTheWaitAndCancelLeavesTheQueue()
+    public void NoOpponentFoundAfterTheWaitAlsoWhenTheMenuWasReopenedAndCancelLeavesTheQueue()
     {
+        StartMenu();
         UI ui = SignedIn();
         ui.FindNormalMatch();
         Assert.True(Shown("FindingMatch") && Shown("CancelSearchButton"));

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: the host builds scenes through SceneManager.Register
-// and runs frames with Engine.Step; Awake, Start, Update and coroutines run as in Unity, and an
-// exception in any of them is logged and the loop goes on.
+// and runs frames with Engine.Step; Awake, Start, Update, OnDestroy and coroutines run as in Unity,
+// and an exception in any of them is logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -173,6 +173,10 @@ namespace UnityEngine
                 obj.destroyed = true;
                 (obj as Component).gameObject.components.Remove(obj as Component);
                 return;
+            }
+            foreach (MonoBehaviour behaviour in Tree(o).SelectMany(part => part.GetComponents<MonoBehaviour>()).Where(b => b.awoken).ToList())
+            {
+                Call(behaviour, "OnDestroy");
             }
             foreach (GameObject part in Tree(o).ToList())
             {

@@ -62,6 +62,11 @@ namespace UnityEngine
         }
     }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -87,6 +92,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             active = value;
             if (activeInHierarchy)
             {
