@@ -310,6 +310,9 @@ public class UI : MonoBehaviour
 				} else if (response.HasErrors && response.Errors.GetString ("DETAILS") == "UNRECOGNISED") {
 					failWindow.SetActive (true);
 					failText.text = "Incorrect password or username";
+				} else if (response.HasErrors) {
+					failWindow.SetActive (true);
+					failText.text = "No internet connection found";
 				} else {
 
 					acceptedLogin = true;
@@ -804,6 +807,7 @@ public class UI : MonoBehaviour
 			}
 		} else {
 			playGameWindow.transform.Find ("MultiplayerButton").transform.Find ("Disclaimer").GetComponent<Text> ().text = "COMING SOON";
+			playGameWindow.transform.Find ("MultiplayerButton").GetComponent<Button> ().interactable = true;
 		}
 		buttons.SetActive (false);
 		creditsButton.SetActive (false);

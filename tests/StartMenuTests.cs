@@ -44,7 +44,7 @@ public class StartMenuTests : GameTest
     }
 
     [Fact]
-    public void LogInLocksAfterThreeWrongPasswordsAndThenSetsUpThePlayer()
+    public void LogInLocksAfterThreeWrongPasswordsFailsOnTimeoutAndThenSetsUpThePlayer()
     {
         PlayerPrefs.SetInt("diamondsBuffer", 1500);
         PlayerPrefs.SetInt("BestNormal", 120);
@@ -61,6 +61,13 @@ public class StartMenuTests : GameTest
         Assert.False(GS.Authenticated);
 
         Frames(61);
+        ui.TryToLogin();
+        GS.Available = false;
+        Frames();
+        Assert.Equal("No internet connection found", Text("FailText"));
+        Assert.False(Shown("Buttons"));
+
+        GS.Available = true;
         LogIn(ui, "ann", "pw1");
 
         Assert.True(Shown("Buttons"));
@@ -72,7 +79,7 @@ public class StartMenuTests : GameTest
     }
 
     [Fact]
-    public void PlayingOfflineShowsTheMenuWithoutMultiplayerAndLogOutRestoresTheNotice()
+    public void PlayingOfflineShowsTheMenuWithoutMultiplayerAndLogOutRestoresIt()
     {
         UI ui = StartMenu();
         ui.StartOffline();
@@ -86,6 +93,11 @@ public class StartMenuTests : GameTest
         Assert.True(Shown("LoginMenu"));
         Assert.False(Shown("Buttons"));
         Assert.Equal("COMING SOON", ui.transform.Find("PlayGameMenu").Find("MultiplayerButton").Find("Disclaimer").GetComponent<Text>().text);
+
+        Register(ui, "ann", "pw1");
+        LogIn(ui, "ann", "pw1");
+        ui.ActivatePlayGameWindow();
+        Assert.True(GameObject.Find("MultiplayerButton").GetComponent<Button>().interactable);
     }
 
     [Fact]
