@@ -692,6 +692,9 @@ public class UI : MonoBehaviour
 	void UpdateCurrency ()
 	{
 		new AccountDetailsRequest ().Send ((response) => {
+			if (response.HasErrors) {
+				return;
+			}
 			int diamonds = (int)response.Currencies.GetInt ("diamonds");
 			currenyText.text = diamonds.ToString ();
 			UpdateOwnedTeamsStore (diamonds);
@@ -1041,6 +1044,7 @@ public class UI : MonoBehaviour
 			string playerId = string.Empty;
 			if (response.HasErrors) {
 				MessageWindow ("No player by that name");
+				return;
 			} else {
 				
 				string playerArray = response.JSONString;
@@ -1075,6 +1079,7 @@ public class UI : MonoBehaviour
 			if (response.HasErrors) {
 				MessageWindow ("Problem retrieving friends list");
 				print (response.Errors.ToString ());
+				return;
 			} else {
 				GSData scriptData = response.ScriptData;
 				string friends = scriptData.JSON.ToString ();
