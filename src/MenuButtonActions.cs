@@ -177,7 +177,9 @@ public class MenuButtonActions : MonoBehaviour {
                 });
             }
         }
-        // Reached on both single- and multiplayer paths, and time scale is not reset here.
+        // Reached on both single- and multiplayer paths; a paused game must not leave the start
+        // menu paused.
+        Time.timeScale = 1;
         SceneManager.LoadScene("StartScene");
     }
 

@@ -125,7 +125,7 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void LeavingASinglePlayerGameOpensTheMenuAndRestartIsPaused()
+    public void LeavingAPausedSinglePlayerGameOpensTheMenuUnpausedAndRestartIsPaused()
     {
         StartMenu().changeToGamescene();
         Frames();
@@ -138,6 +138,7 @@ public class MatchTests : GameTest
         GameObject.Find("MainUI").GetComponent<MenuButtonActions>().MainMenu();
         Frames();
         Assert.Equal("StartScene", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
